@@ -6,7 +6,6 @@ namespace Microsoft.Office.Samples.ECM.Workflow
     using System.Workflow.Activities;
     using System.Collections.Generic;
     using System.Workflow.ComponentModel;
-    using System.Workflow.ComponentModel.Design;
     using Microsoft.SharePoint;
     using Microsoft.SharePoint.Workflow;
     using Microsoft.SharePoint.WorkflowActions;

@@ -5,9 +5,7 @@ using System.Reflection;
 
 using Microsoft.SharePoint;
 using Microsoft.Office;
-using Microsoft.Office.Policy;
 using Microsoft.Office.RecordsManagement;
-using Microsoft.Office.RecordsManagement.InformationPolicy;
 using Microsoft.Office.RecordsManagement.RecordsRepository;
 using Microsoft.Office.RecordsManagement.Holds;
 

@@ -65,9 +65,8 @@ namespace Microsoft.Office.Samples.ECM.RecordsManagement
         {
             // remove the record routing entry
             SPList rr = wRR.Lists["Record Routing"];
-            // ItemCount is read again on each pass while items are deleted, and the index moves on
-            // after a deletion, so an entry right after a deleted one can be skipped.
-            for (int x = 0; x < rr.ItemCount; ++x)
+            // Walks from the last entry back, so a deletion never shifts an entry not yet checked.
+            for (int x = rr.ItemCount - 1; x >= 0; --x)
             {
                 if (rr.Items[x].Title == sCollectionListName)
                     rr.Items[x].Delete();
