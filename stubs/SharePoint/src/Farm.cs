@@ -103,12 +103,10 @@ namespace Microsoft.SharePoint
         {
             LoginName = Farm.Attr(user, "Login");
             Email = Farm.Attr(user, "Email");
-            Name = Farm.Attr(user, "Name");
         }
 
         public string LoginName { get; private set; }
         public string Email { get; private set; }
-        public string Name { get; private set; }
     }
 
     public class SPUserCollection : IEnumerable<SPUser>
@@ -251,10 +249,6 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public class SPField
-    {
-    }
-
     public class SPFieldCollection
     {
         private readonly SPList list;
@@ -319,8 +313,6 @@ namespace Microsoft.SharePoint
         {
             this.list = list;
         }
-
-        public int Count { get { return list.ItemCount; } }
 
         public SPListItem this[int index]
         {
@@ -480,7 +472,7 @@ namespace Microsoft.SharePoint
         }
     }
 
-    public enum SPEventReceiverType { ItemAdded = 10001, ItemUpdated = 10002 }
+    public enum SPEventReceiverType { ItemUpdated = 10002 }
 
     public class SPEventReceiverDefinitionCollection
     {

@@ -19,8 +19,6 @@ namespace Microsoft.SharePoint.Utilities
     public class SPPrincipalInfo
     {
         public string LoginName { get; internal set; }
-        public string DisplayName { get; internal set; }
-        public string Email { get; internal set; }
     }
 
     public class SPUtility
@@ -40,7 +38,7 @@ namespace Microsoft.SharePoint.Utilities
             SPUser user = web.SiteUsers.FirstOrDefault(u => string.Equals(u.Email, input, StringComparison.OrdinalIgnoreCase));
             if (user == null && allowPartialMatch)
                 user = web.SiteUsers.FirstOrDefault(u => u.Email != null && u.Email.IndexOf(input, StringComparison.OrdinalIgnoreCase) >= 0);
-            return user == null ? null : new SPPrincipalInfo { LoginName = user.LoginName, DisplayName = user.Name, Email = user.Email };
+            return user == null ? null : new SPPrincipalInfo { LoginName = user.LoginName };
         }
 
         /// <summary>Redirects to the request's Source when asked to and it has one, else to url.</summary>

@@ -27,7 +27,6 @@ namespace System.Workflow.Runtime
         private readonly List<IActivityEventListener<QueueEventArgs>> listeners = new List<IActivityEventListener<QueueEventArgs>>();
 
         public IComparable QueueName { get; internal set; }
-        public int Count { get { return items.Count; } }
 
         public object Dequeue()
         {
@@ -123,12 +122,6 @@ namespace System.Workflow.Runtime
         }
 
         public Guid InstanceId { get; private set; }
-        public WorkflowRuntime WorkflowRuntime { get { return runtime; } }
-
-        public Activity GetWorkflowDefinition()
-        {
-            return root;
-        }
 
         public void Start()
         {
