@@ -73,7 +73,6 @@ namespace System.Workflow.Runtime
 
     public class WorkflowCompletedEventArgs : EventArgs
     {
-        public WorkflowInstance WorkflowInstance { get; internal set; }
     }
 
     public class WorkflowRuntime
@@ -102,7 +101,7 @@ namespace System.Workflow.Runtime
 
         internal void OnCompleted(WorkflowInstance instance)
         {
-            if (WorkflowCompleted != null) WorkflowCompleted(this, new WorkflowCompletedEventArgs { WorkflowInstance = instance });
+            if (WorkflowCompleted != null) WorkflowCompleted(this, new WorkflowCompletedEventArgs());
         }
     }
 
