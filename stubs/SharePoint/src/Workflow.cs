@@ -62,7 +62,6 @@ namespace Microsoft.SharePoint.Workflow
     [Serializable]
     public class SPTaskServiceEventArgs : ExternalDataEventArgs
     {
-        public Guid taskId;
         public SPWorkflowTaskProperties afterProperties;
     }
 
@@ -123,7 +122,7 @@ namespace Microsoft.SharePoint.Workflow
             WorkflowInstance instance;
             string id = (string)task["WorkflowInstanceID"], guid = (string)task["GUID"];
             if (id == null || guid == null || !SPWorkflowManager.Running.TryGetValue(new Guid(id), out instance)) return;
-            instance.EnqueueItem(new Guid(guid), new SPTaskServiceEventArgs { taskId = new Guid(guid), afterProperties = deleted ? null : SPWorkflowTaskProperties.Of(task) }, null, null);
+            instance.EnqueueItem(new Guid(guid), new SPTaskServiceEventArgs { afterProperties = deleted ? null : SPWorkflowTaskProperties.Of(task) }, null, null);
         }
     }
 
@@ -144,14 +143,19 @@ namespace Microsoft.SharePoint.Workflow
             this.farm = farm;
         }
 
+        private IEnumerable<SPWorkflowTemplate> All
+        {
+            get { return farm.Root.Elements("WorkflowTemplate").Select(t => new SPWorkflowTemplate { El = t }); }
+        }
+
         public SPWorkflowTemplate this[Guid id]
         {
-            get { return farm.Root.Elements("WorkflowTemplate").Select(t => new SPWorkflowTemplate { El = t }).First(t => t.Id == id); }
+            get { return All.First(t => t.Id == id); }
         }
 
         public SPWorkflowTemplate GetTemplateByName(string name, CultureInfo culture)
         {
-            return farm.Root.Elements("WorkflowTemplate").Select(t => new SPWorkflowTemplate { El = t }).FirstOrDefault(t => t.Name == name);
+            return All.FirstOrDefault(t => t.Name == name);
         }
     }
 
@@ -239,13 +243,14 @@ namespace Microsoft.SharePoint.Workflow
             web.El.Add(record);
             Farm.Save(web.El.Document);
             SPUser originator = web.CurrentUser;
-            runtime.AddService(new SPWorkflowActivationProperties
+            var activation = new SPWorkflowActivationProperties
             {
                 Web = web, Item = item, ItemUrl = item.ParentList.Title + "/" + item.Name,
                 Originator = originator.LoginName, OriginatorEmail = originator.Email,
                 InitiationData = eventData, WorkflowId = instance.InstanceId, TaskListId = association.TaskListId,
-            });
-            runtime.AddService(new SPWorkflowTaskService((SPWorkflowActivationProperties)runtime.GetService(typeof(SPWorkflowActivationProperties))));
+            };
+            runtime.AddService(activation);
+            runtime.AddService(new SPWorkflowTaskService(activation));
             runtime.WorkflowCompleted += (s, e) =>
             {
                 Running.Remove(instance.InstanceId);
