@@ -88,6 +88,22 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheOtherVersionLooksUpTheLiveHoldsListAndHoldsAnUpdatedItem()
+        {
+            TestFarm.Copy();
+            SPWeb web = new SPSite(TestFarm.Records).OpenWeb();
+            CollectedHeldItems.HeldItems.Provision(web);
+
+            var field = TestFarm.Load().List(TestFarm.Records, Library).Elements("Field").Single();
+            Assert.Equal(web.Lists["Holds"].ID, new System.Guid((string)field.Attribute("List")));
+            Assert.Equal(web.ID, new System.Guid((string)field.Attribute("WebId")));
+
+            AddToLibrary("2;#Finance audit 2027");
+
+            Assert.Equal("2", (string)TestFarm.Load().List(TestFarm.Records, Library).Elements("Item").Single().Elements("Hold").Single().Attribute("Id"));
+        }
+
+        [Fact]
         public void AnItemAlreadyOnTheHoldIsNotHeldTwice()
         {
             TestFarm.Copy();

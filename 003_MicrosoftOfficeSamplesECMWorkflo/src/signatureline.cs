@@ -66,34 +66,37 @@ namespace Microsoft.Office.Samples.ECM.Workflow
         /// </summary>
         public List<SignatureLine> GetSigLines(MemoryStream ms)
         {
-            this.OfficePackage = Package.Open(ms);
-            // Resolves the main document part through the package-level officeDocument
-            // relationship. If no such part exists, the null result makes GetSignatureNodes throw.
-            this.OfficeDocPart = this.GetStartPart(this.OfficeDocumentRelType);
-
-            PackagePart documentPart = this.OfficeDocPart;
-            List<SignatureLine> sigList = new List<SignatureLine>();
-
-            XmlNodeList sigNodeList = this.GetSignatureNodes(documentPart);
-            List<Guid> signedIds = this.GetSignedIds();
-
-            if (sigNodeList.Count > 0)
+            // The package is closed when the scan ends, also when it throws.
+            using (this.OfficePackage = Package.Open(ms))
             {
-                foreach (XmlNode sigNode in sigNodeList)
+                // Resolves the main document part through the package-level officeDocument
+                // relationship. If no such part exists, the null result makes GetSignatureNodes throw.
+                this.OfficeDocPart = this.GetStartPart(this.OfficeDocumentRelType);
+
+                PackagePart documentPart = this.OfficeDocPart;
+                List<SignatureLine> sigList = new List<SignatureLine>();
+
+                XmlNodeList sigNodeList = this.GetSignatureNodes(documentPart);
+                List<Guid> signedIds = this.GetSignedIds();
+
+                if (sigNodeList.Count > 0)
                 {
-                    // The id and provid attributes must be present and must parse as GUIDs.
-                    // Otherwise the Guid constructor throws and the whole scan fails.
-                    Guid setupID = new Guid(sigNode.Attributes.GetNamedItem("id").Value);
-                    Guid providerID = new Guid(sigNode.Attributes.GetNamedItem("provid").Value);
-                    // Lines already signed are skipped, so only outstanding lines produce tasks.
-                    if (!signedIds.Contains(setupID))
+                    foreach (XmlNode sigNode in sigNodeList)
                     {
-                        sigList.Add(CreateSignatureLine(sigNode, providerID, setupID));
+                        // The id and provid attributes must be present and must parse as GUIDs.
+                        // Otherwise the Guid constructor throws and the whole scan fails.
+                        Guid setupID = new Guid(sigNode.Attributes.GetNamedItem("id").Value);
+                        Guid providerID = new Guid(sigNode.Attributes.GetNamedItem("provid").Value);
+                        // Lines already signed are skipped, so only outstanding lines produce tasks.
+                        if (!signedIds.Contains(setupID))
+                        {
+                            sigList.Add(CreateSignatureLine(sigNode, providerID, setupID));
+                        }
                     }
                 }
-            }
 
-            return sigList;
+                return sigList;
+            }
         }
 
         private SignatureLine CreateSignatureLine(XmlNode node, Guid providerID, Guid setupID)

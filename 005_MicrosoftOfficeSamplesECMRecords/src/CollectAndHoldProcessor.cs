@@ -15,10 +15,14 @@ namespace Microsoft.Office.Samples.ECM.RecordsManagement.Common
         {
             try
             {
-                SPList collection = new SPSite(args[0]).OpenWeb().Lists[HeldItems.sCollectionListName];
-                SPListItem copy = collection.RootFolder.Files.Add(item.File.Name, item.File.OpenBinary(), true).Item;
-                copy[HeldItems.sHoldFieldName] = args[1];
-                copy.Update();
+                using (SPSite site = new SPSite(args[0]))
+                using (SPWeb web = site.OpenWeb())
+                {
+                    SPList collection = web.Lists[HeldItems.sCollectionListName];
+                    SPListItem copy = collection.RootFolder.Files.Add(item.File.Name, item.File.OpenBinary(), true).Item;
+                    copy[HeldItems.sHoldFieldName] = args[1];
+                    copy.Update();
+                }
                 message = "collected and held on hold " + args[1];
                 return true;
             }

@@ -14,14 +14,16 @@ namespace Microsoft.Office.Samples.ECM.RecordsManagement
                 return;
             }
 
-            SPSite siteCollection = new SPSite(args[0]);
-            SPWeb web = siteCollection.OpenWeb();
-            // Mode match ignores case; any value other than provision or unprovision falls through
-            // and the tool exits without doing anything or printing usage.
-            switch(args[1].ToLower())
+            using (SPSite siteCollection = new SPSite(args[0]))
+            using (SPWeb web = siteCollection.OpenWeb())
             {
-                case "provision": HeldItems.Provision(web); break;
-                case "unprovision": HeldItems.unProvision(web); break;
+                // Mode match ignores case; any value other than provision or unprovision falls through
+                // and the tool exits without doing anything or printing usage.
+                switch(args[1].ToLower())
+                {
+                    case "provision": HeldItems.Provision(web); break;
+                    case "unprovision": HeldItems.unProvision(web); break;
+                }
             }
         }
     }

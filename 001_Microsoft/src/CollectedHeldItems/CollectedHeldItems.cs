@@ -37,7 +37,11 @@ namespace CollectedHeldItems
             StringBuilder sbHoldLookupField = new StringBuilder();
             // The Name and StaticName "Hold" in this XML must match sHoldLookupFieldName and the
             // AfterProperties key the receiver reads.
-            sbHoldLookupField.Append("<Field Type=\"LookupMulti\" DisplayName=\"Hold\" Required=\"TRUE\" List=\"{a1d3b863-0e38-4da8-9d91-37cc231c5fcc}\" WebId=\"0a193a17-5031-4547-8b6e-3b5199f7064f\" ShowField=\"Title\" ID=\"{7d7fca2b-e197-42b6-98e4-0006202a685d}\" ");
+            sbHoldLookupField.Append("<Field Type=\"LookupMulti\" DisplayName=\"Hold\" Required=\"TRUE\" List=\"");
+            sbHoldLookupField.Append(HoldList.ID.ToString("B"));
+            sbHoldLookupField.Append("\" WebId=\"");
+            sbHoldLookupField.Append(wRR.ID);
+            sbHoldLookupField.Append("\" ShowField=\"Title\" ID=\"{7d7fca2b-e197-42b6-98e4-0006202a685d}\" ");
             sbHoldLookupField.Append(" SourceID=\"");
             // The SourceID is taken from the live Holds list, so that list must exist before
             // provisioning runs.
@@ -48,9 +52,9 @@ namespace CollectedHeldItems
 
             //Add event handler to the list on Updated event - used to assocaite item that are being updated with holds
             Assembly asCurrent = Assembly.GetExecutingAssembly();
-            // The receiver is found by class name in this assembly, so this string must match the
-            // AutoAddToHold class name.
-            CollectionList.EventReceivers.Add(SPEventReceiverType.ItemUpdated, asCurrent.FullName, "AutoAddToHold");
+            // The receiver is found by its full class name in this assembly, so this string must
+            // match the AutoAddToHold class and its namespace.
+            CollectionList.EventReceivers.Add(SPEventReceiverType.ItemUpdated, asCurrent.FullName, "CollectedHeldItems.AutoAddToHold");
             CollectionList.Update();
 
             //Create a record series for collected items
@@ -79,7 +83,7 @@ namespace CollectedHeldItems
             base.ItemUpdated(properties);
 
             //Get the selected hold from the model
-            SPFieldLookupValueCollection heldLookupCollection = (SPFieldLookupValueCollection)properties.AfterProperties["Hold"];
+            SPFieldLookupValueCollection heldLookupCollection = new SPFieldLookupValueCollection((string)properties.AfterProperties["Hold"]);
 
             //Start from the end of the hold collection
             SPListItem liItem = properties.ListItem;

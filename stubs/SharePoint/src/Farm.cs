@@ -60,7 +60,8 @@ namespace Microsoft.SharePoint
         public SPException(string message) : base(message) { }
     }
 
-    public class SPSite
+    /// <summary>Like SPWeb, holds nothing open: the farm file is read and written whole, so Dispose has nothing to release.</summary>
+    public class SPSite : IDisposable
     {
         private readonly XElement site;
 
@@ -79,9 +80,13 @@ namespace Microsoft.SharePoint
         {
             get { return new SPWorkflowManager(OpenWeb()); }
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class SPWeb
+    public class SPWeb : IDisposable
     {
         internal readonly XElement El;
 
@@ -91,10 +96,24 @@ namespace Microsoft.SharePoint
         }
 
         public string Url { get { return Farm.Attr(El, "Url"); } }
+
+        public Guid ID
+        {
+            get
+            {
+                if (El.Attribute("Id") == null) El.SetAttributeValue("Id", Guid.NewGuid());
+                return new Guid(Farm.Attr(El, "Id"));
+            }
+        }
+
         public SPListCollection Lists { get { return new SPListCollection(this); } }
         public SPUserCollection SiteUsers { get { return new SPUserCollection(this); } }
         public SPUser CurrentUser { get { return SiteUsers[Farm.Attr(El, "CurrentUser")]; } }
         public SPWorkflowTemplateCollection WorkflowTemplates { get { return new SPWorkflowTemplateCollection(El.Document); } }
+
+        public void Dispose()
+        {
+        }
     }
 
     public class SPUser
@@ -258,12 +277,12 @@ namespace Microsoft.SharePoint
             this.list = list;
         }
 
-        /// <summary>Keeps the Name and Type of the field's schema XML.</summary>
+        /// <summary>Keeps the attributes of the field's schema XML.</summary>
         public string AddFieldAsXml(string strXml)
         {
             XElement field = XElement.Parse(strXml);
             string name = Farm.Attr(field, "Name");
-            list.El.Add(new XElement("Field", new XAttribute("Name", name), new XAttribute("Type", Farm.Attr(field, "Type"))));
+            list.El.Add(new XElement("Field", field.Attributes()));
             Farm.Save(list.El.Document);
             return name;
         }
@@ -518,6 +537,11 @@ namespace Microsoft.SharePoint
             FiringDisabled = true;
         }
 
+        protected void EnableEventFiring()
+        {
+            FiringDisabled = false;
+        }
+
         internal void Fire(SPItemEventProperties properties)
         {
             bool before = FiringDisabled;
@@ -539,5 +563,12 @@ namespace Microsoft.SharePoint
 
     public class SPFieldLookupValueCollection : List<SPFieldLookupValue>
     {
+        /// <summary>Reads a lookup field's value: "id;#title" pairs joined by ";#".</summary>
+        public SPFieldLookupValueCollection(string fieldValue)
+        {
+            string[] parts = (fieldValue ?? "").Split(new[] { ";#" }, StringSplitOptions.None);
+            for (int i = 0; i < parts.Length; i += 2)
+                if (parts[i] != "") Add(new SPFieldLookupValue { LookupId = int.Parse(parts[i]) });
+        }
     }
 }
