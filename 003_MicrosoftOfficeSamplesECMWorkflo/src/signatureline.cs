@@ -73,10 +73,9 @@ namespace Microsoft.Office.Samples.ECM.Workflow
                 // relationship. If no such part exists, the null result makes GetSignatureNodes throw.
                 this.OfficeDocPart = this.GetStartPart(this.OfficeDocumentRelType);
 
-                PackagePart documentPart = this.OfficeDocPart;
                 List<SignatureLine> sigList = new List<SignatureLine>();
 
-                XmlNodeList sigNodeList = this.GetSignatureNodes(documentPart);
+                XmlNodeList sigNodeList = this.GetSignatureNodes(this.OfficeDocPart);
                 List<Guid> signedIds = this.GetSignedIds();
 
                 if (sigNodeList.Count > 0)
@@ -101,7 +100,6 @@ namespace Microsoft.Office.Samples.ECM.Workflow
 
         private SignatureLine CreateSignatureLine(XmlNode node, Guid providerID, Guid setupID)
         {
-            string emptyString = String.Empty;
             string suggestedSigner = null;
             string suggestedSignerTitle = null;
             string suggestedSignerEmail = null;
@@ -114,7 +112,7 @@ namespace Microsoft.Office.Samples.ECM.Workflow
             }
             catch (NullReferenceException)
             {
-                suggestedSigner = emptyString;
+                suggestedSigner = String.Empty;
             }
 
             try
@@ -123,7 +121,7 @@ namespace Microsoft.Office.Samples.ECM.Workflow
             }
             catch (NullReferenceException)
             {
-                suggestedSignerTitle = emptyString;
+                suggestedSignerTitle = String.Empty;
             }
 
             try
@@ -132,7 +130,7 @@ namespace Microsoft.Office.Samples.ECM.Workflow
             }
             catch (NullReferenceException)
             {
-                suggestedSignerEmail = emptyString;
+                suggestedSignerEmail = String.Empty;
             }
 
             SignatureLine signatureLine = new SignatureLine(setupID, providerID, suggestedSigner, suggestedSignerTitle, suggestedSignerEmail);
@@ -143,14 +141,14 @@ namespace Microsoft.Office.Samples.ECM.Workflow
         /// Returns the target of the package-level relationship of the given type. If there are
         /// several, the last one wins. If there are none, it returns null.
         /// </summary>
-        private PackagePart GetStartPart(string nameSpace)
+        private PackagePart GetStartPart(string relationshipType)
         {
             Uri startPartUri = null;
 
-            PackageRelationshipCollection pkgRelCol = this.OfficePackage.GetRelationshipsByType(nameSpace);
+            PackageRelationshipCollection pkgRelCol = this.OfficePackage.GetRelationshipsByType(relationshipType);
             if (pkgRelCol.Count<PackageRelationship>() > 0)
             {
-                foreach (PackageRelationship pkgRel in OfficePackage.GetRelationshipsByType(nameSpace))
+                foreach (PackageRelationship pkgRel in OfficePackage.GetRelationshipsByType(relationshipType))
                 {
                     // Package-level relationship targets resolve against the package root "/".
                     startPartUri = PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), pkgRel.TargetUri);

@@ -65,9 +65,9 @@ namespace Microsoft.Office.Samples.ECM.Workflow
             SPFile file = workflowProperties.Item.File;
             // The whole file is read into memory so System.IO.Packaging can open it from a
             // MemoryStream rather than from the SharePoint file stream.
-            byte[] VResults = file.OpenBinary();
+            byte[] fileBytes = file.OpenBinary();
 
-            using (MemoryStream ms = new MemoryStream(VResults))
+            using (MemoryStream ms = new MemoryStream(fileBytes))
             {
                 SignatureLineHelper sigHelper = new SignatureLineHelper();
                 signatureLines = sigHelper.GetSigLines(ms);
@@ -108,7 +108,7 @@ namespace Microsoft.Office.Samples.ECM.Workflow
             {
                 // The final argument allows a partial match when no exact one exists. A null
                 // result leaves the initiator as the assignee.
-                SPPrincipalInfo spPrincipalInfo = (SPPrincipalInfo)SPUtility.ResolvePrincipal(workflowProperties.Web, signatureLine.SuggestedSignerEmail,
+                SPPrincipalInfo spPrincipalInfo = SPUtility.ResolvePrincipal(workflowProperties.Web, signatureLine.SuggestedSignerEmail,
             SPPrincipalType.All, SPPrincipalSource.All, null, true);
 
                 if (spPrincipalInfo != null)
