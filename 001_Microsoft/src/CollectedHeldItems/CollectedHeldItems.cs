@@ -58,10 +58,10 @@ namespace CollectedHeldItems
             CollectionList.Update();
 
             //Create a record series for collected items
-            RecordSeriesCollection rsFEROCA = new RecordSeriesCollection(wRR);
+            RecordSeriesCollection rsCollection = new RecordSeriesCollection(wRR);
             // The record series reuses the list name, which keeps the two linked by one shared
             // title.
-            rsFEROCA.Add(sCollectionListName, sCollectionListName, sCollectionRSDesc,  null, null, false);
+            rsCollection.Add(sCollectionListName, sCollectionListName, sCollectionRSDesc,  null, null, false);
 
         }
 

@@ -28,8 +28,7 @@ namespace Microsoft.Office.Samples.ECM.RecordsManagement
             catch (Exception)
             {
                 // create the list
-                SPListTemplateType t = SPListTemplateType.DocumentLibrary;
-                Guid idList = wRR.Lists.Add(sCollectionListName, sCollectionListDesc, t);
+                Guid idList = wRR.Lists.Add(sCollectionListName, sCollectionListDesc, SPListTemplateType.DocumentLibrary);
                 SPList l = wRR.Lists[idList];
                 l.OnQuickLaunch = true;
 
