@@ -63,9 +63,7 @@ namespace Microsoft.Office.Samples.ECM.Workflow {
 			if (null==parentList)
 				throw new SPException("The association has no Parent List");
 			
-			SPWorkflowAssociationCollection ass = 
-				parentList.WorkflowAssociations;
-			assocTemplate = ass[workflow.TemplateId];
+			assocTemplate = parentList.WorkflowAssociations[workflow.TemplateId];
 
 			m_taskName = (string) m_task["Title"];
 
