@@ -25,7 +25,7 @@ namespace Backend.Tests
         {
             TestFarm.Copy();
             TestFarm.Main("WorkflowHost", TestFarm.Team, "Multistage", "Shared Documents", "Tasks", "1", TestFarm.Example("workflow", "stages.xml"), "#");
-            var start = new ProcessStartInfo("bash", Path.Combine(TestFarm.Root, "004_MicrosoftOfficeSamplesECMWorkflo", "start-page.sh")) { UseShellExecute = false };
+            var start = new ProcessStartInfo("bash", Path.Combine(TestFarm.Root, "TaskWFCT", "start-page.sh")) { UseShellExecute = false };
             start.EnvironmentVariables["SHAREPOINT_FARM"] = Environment.GetEnvironmentVariable("SHAREPOINT_FARM");
             script = Process.Start(start);
             for (int tries = 0; tries < 60; tries++)
